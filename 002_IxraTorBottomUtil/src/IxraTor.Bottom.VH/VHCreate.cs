@@ -3,7 +3,7 @@ namespace IxraTor.Bottom.VH
     using IxraTor.Bottom.Util;
     using System.DirectoryServices;
 
-    internal class VHCreate
+    public class VHCreate
     {
         public string ServerComment;
         public string ServerBindings;

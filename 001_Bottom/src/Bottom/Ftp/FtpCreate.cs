@@ -43,13 +43,13 @@ namespace IxraTor.Bottom.Ftp
 		{
 			try
 			{
-				Directory.CreateDirectory(vhDir + "\\"+homeDir);
-				Directory.CreateDirectory(vhDir + "\\"+homeDir+"\\www");
-				Directory.CreateDirectory(vhDir + "\\"+homeDir+"\\LogFiles");
-				Directory.CreateDirectory(vhDir + "\\"+homeDir+"\\DataBaseFiles");
-				Directory.CreateDirectory(vhDir + "\\"+homeDir+"\\Others");
+				Directory.CreateDirectory(Path.Combine(vhDir,homeDir));
+				Directory.CreateDirectory(Path.Combine(vhDir,homeDir,"www"));
+				Directory.CreateDirectory(Path.Combine(vhDir,homeDir,"LogFiles"));
+				Directory.CreateDirectory(Path.Combine(vhDir,homeDir,"DataBaseFiles"));
+				Directory.CreateDirectory(Path.Combine(vhDir,homeDir,"Others"));
 
-				copyDir(vhDir+"\\tempsite",vhDir + "\\"+homeDir+"\\www");
+				copyDir(Path.Combine(vhDir,"tempsite"),Path.Combine(vhDir,homeDir,"www"));
 
 				string sConnString = ConfigurationSettings.AppSettings["CCweb"];
 				SqlConnection g_oConn = new SqlConnection(sConnString);
