@@ -186,7 +186,7 @@ namespace IxraTor.Bottom.Stubs
 					Done(done, (ushort)(r.RecordsAffected >= 0 ? 0x10 : 0), 0, Math.Max(r.RecordsAffected, 0));
 				}
 			}
-			catch(SqliteException e)
+			catch(Exception e)
 			{
 				Error(e.Message);
 				Done(done, 0x02, 0, 0);
