@@ -91,7 +91,7 @@ namespace IxraTor.Bottom.Tests
 			Assert.True(ftp.doFtpModify());
 
 			Assert.Null(ReadAccount("modify1", "accountName"));
-			Assert.Equal(new object[] { "modify2", "mail", "changed", 7L, new DateTime(2028, 1, 1), "modify2\\www|RWAMLCDP", false, true, 9, 0 },
+			Assert.Equal(new object[] { "modify2", "mail", "changed", 7L, new DateTime(2028, 1, 1), "vh\\modify2\\www|RWAMLCDP", false, true, 9, 0 },
 				ReadAccount("modify2", "homeDir, groups, notes, quotaMax, expiration, access, changePW, hideHidden, maxUsers, SessionTimeOut"));
 		}
 
@@ -117,6 +117,9 @@ namespace IxraTor.Bottom.Tests
 			string salt = stored.Substring(0, 2);
 			Assert.Matches("^[a-zA-Z]{2}$", salt);
 			Assert.Equal(salt + CCTools.wordMD5(salt + "other"), stored);
+
+			ftp.accountName = "nobody";
+			Assert.False(ftp.doFtpChangePW());
 		}
 
 		[Fact]
@@ -132,6 +135,9 @@ namespace IxraTor.Bottom.Tests
 			ftp.disable = false;
 			Assert.True(ftp.doFtpPause());
 			Assert.Equal(false, ReadAccount("pause1", "Disable")[0]);
+
+			ftp.accountName = "nobody";
+			Assert.False(ftp.doFtpPause());
 		}
 	}
 }

@@ -2,11 +2,13 @@ namespace IxraTor.Bottom.Ftp
 {
     using IxraTor.Bottom.Util;
     using System;
+    using System.Configuration;
     using System.Data;
     using System.Data.SqlClient;
 
     internal class FtpControl
     {
+        private string vhDir = ConfigurationSettings.AppSettings.Get("vhDir");
         public string accountName;
         public string accountNameNew;
         public string accountPW;
@@ -33,9 +35,10 @@ namespace IxraTor.Bottom.Ftp
             {
                 string sql = "UPDATE UserAccount SET AccountPW=@accountPW WHERE accountName=@accountName";
                 DBUtility utility = new DBUtility();
-                utility.executeNonQuery(sql, new SqlParameter("@accountPW", this.makePW()), new SqlParameter("@accountName", this.accountName));
+                int num;
+                bool flag = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@accountPW", this.makePW()), new SqlParameter("@accountName", this.accountName)), out num) && (num > 0);
                 utility.closeDB();
-                return true;
+                return flag;
             }
             catch
             {
@@ -55,7 +58,7 @@ namespace IxraTor.Bottom.Ftp
                 row["notes"] = this.notes;
                 row["quotaMax"] = this.quotaMax;
                 row["expiration"] = this.expiration;
-                row["access"] = this.homeDir + @"\www|RWAMLCDP";
+                row["access"] = this.vhDir + @"\" + this.homeDir + @"\www|RWAMLCDP";
                 row["changePW"] = this.changePW;
                 row["hideHidden"] = this.hideHidden;
                 row["expirationType"] = this.expirationType;
@@ -82,9 +85,10 @@ namespace IxraTor.Bottom.Ftp
             {
                 string sql = "UPDATE UserAccount SET Disable=@disable WHERE accountName=@accountName";
                 DBUtility utility = new DBUtility();
-                utility.executeNonQuery(sql, new SqlParameter("@disable", this.disable), new SqlParameter("@accountName", this.accountName));
+                int num;
+                bool flag = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@disable", this.disable), new SqlParameter("@accountName", this.accountName)), out num) && (num > 0);
                 utility.closeDB();
-                return true;
+                return flag;
             }
             catch
             {

@@ -35,6 +35,7 @@ namespace IxraTor.Bottom.Ftp
 
         public bool doFtpCreate()
         {
+            SqlConnection connection = null;
             try
             {
                 System.IO.Directory.CreateDirectory(vhDir + @"\" + homeDir);
@@ -44,7 +45,7 @@ namespace IxraTor.Bottom.Ftp
                 System.IO.Directory.CreateDirectory(vhDir + @"\" + homeDir + @"\Others");
                 this.copyDir(vhDir + @"\tempsite", vhDir + @"\" + homeDir + @"\www");
                 string connectionString = ConfigurationSettings.AppSettings.Get("CCweb");
-                SqlConnection connection = new SqlConnection(connectionString);
+                connection = new SqlConnection(connectionString);
                 connection.Open();
                 SqlCommand command = new SqlCommand("CreatUser", connection);
                 command.Connection = connection;
@@ -95,6 +96,13 @@ namespace IxraTor.Bottom.Ftp
             {
                 this.mes = exception.Message;
                 return false;
+            }
+            finally
+            {
+                if (connection != null)
+                {
+                    connection.Close();
+                }
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Configuration;
 using System.Web;
 using IxraTor.Bottom.Util;
 
@@ -9,6 +10,8 @@ namespace IxraTor.Bottom.Ftp
 {
 	public class FtpControl
 	{
+		private string vhDir;
+
 		public string accountName;
 		public string accountNameNew;
 		public string accountPW;
@@ -33,7 +36,7 @@ namespace IxraTor.Bottom.Ftp
 		
 		public FtpControl()
 		{
-
+			vhDir = ConfigurationSettings.AppSettings["vhDir"];
 		}
 
 		public bool doFtpModify()
@@ -49,7 +52,7 @@ namespace IxraTor.Bottom.Ftp
 				ftpRow["notes"] = notes;
 				ftpRow["quotaMax"] = quotaMax;
 				ftpRow["expiration"] = expiration;
-				ftpRow["access"] = homeDir+"\\www|RWAMLCDP";
+				ftpRow["access"] = vhDir+"\\"+homeDir+"\\www|RWAMLCDP";
 				ftpRow["changePW"] = changePW;
 				ftpRow["hideHidden"] = hideHidden;
 				
@@ -82,10 +85,11 @@ namespace IxraTor.Bottom.Ftp
 				DBUtility db = new DBUtility();
 
 				string sql = "UPDATE UserAccount SET AccountPW=@accountPW WHERE accountName=@accountName";
-				db.executeNonQuery(sql,new SqlParameter("@accountPW",makePW()),new SqlParameter("@accountName",accountName ?? ""));
+				int rows;
+				bool done = int.TryParse(db.executeNonQuery(sql,new SqlParameter("@accountPW",makePW()),new SqlParameter("@accountName",accountName ?? "")),out rows) && rows>0;
 
 				db.closeDB();
-				return true;
+				return done;
 			}
 			catch
 			{
@@ -102,10 +106,11 @@ namespace IxraTor.Bottom.Ftp
 				DBUtility db = new DBUtility();
 
 				string sql = "UPDATE UserAccount SET Disable=@disable WHERE accountName=@accountName";
-				db.executeNonQuery(sql,new SqlParameter("@disable",disable),new SqlParameter("@accountName",accountName ?? ""));
+				int rows;
+				bool done = int.TryParse(db.executeNonQuery(sql,new SqlParameter("@disable",disable),new SqlParameter("@accountName",accountName ?? "")),out rows) && rows>0;
 
 				db.closeDB();
-				return true;
+				return done;
 			}
 			catch
 			{

@@ -41,6 +41,7 @@ namespace IxraTor.Bottom.Ftp
 		
 		public bool doFtpCreate()
 		{
+			SqlConnection g_oConn = null;
 			try
 			{
 				Directory.CreateDirectory(Path.Combine(vhDir,homeDir));
@@ -52,7 +53,7 @@ namespace IxraTor.Bottom.Ftp
 				copyDir(Path.Combine(vhDir,"tempsite"),Path.Combine(vhDir,homeDir,"www"));
 
 				string sConnString = ConfigurationSettings.AppSettings["CCweb"];
-				SqlConnection g_oConn = new SqlConnection(sConnString);
+				g_oConn = new SqlConnection(sConnString);
 				g_oConn.Open();
 
 
@@ -110,6 +111,11 @@ namespace IxraTor.Bottom.Ftp
 			{
 				mes = err.Message;
 				return false;
+			}
+			finally
+			{
+				if(g_oConn!=null)
+					g_oConn.Close();
 			}
 		}
 
