@@ -35,10 +35,10 @@ namespace IxraTor.Bottom.Ftp
             {
                 string sql = "UPDATE UserAccount SET AccountPW=@accountPW WHERE accountName=@accountName";
                 DBUtility utility = new DBUtility();
-                int num;
-                bool flag = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@accountPW", this.makePW()), new SqlParameter("@accountName", this.accountName)), out num) && (num > 0);
+                int rows;
+                bool done = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@accountPW", this.makePW()), new SqlParameter("@accountName", this.accountName)), out rows) && rows > 0;
                 utility.closeDB();
-                return flag;
+                return done;
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace IxraTor.Bottom.Ftp
             try
             {
                 DBUtility utility = new DBUtility("SELECT TOP 1 * FROM UserAccount WHERE accountName=@accountName", "UserAccount", new SqlParameter("@accountName", this.accountName));
-                System.Data.DataRow row = utility.ds.Tables["UserAccount"].Rows[0];
+                DataRow row = utility.ds.Tables["UserAccount"].Rows[0];
                 row["accountName"] = this.accountNameNew;
                 row["homeDir"] = this.homeDir;
                 row["groups"] = this.groups;
@@ -85,10 +85,10 @@ namespace IxraTor.Bottom.Ftp
             {
                 string sql = "UPDATE UserAccount SET Disable=@disable WHERE accountName=@accountName";
                 DBUtility utility = new DBUtility();
-                int num;
-                bool flag = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@disable", this.disable), new SqlParameter("@accountName", this.accountName)), out num) && (num > 0);
+                int rows;
+                bool done = int.TryParse(utility.executeNonQuery(sql, new SqlParameter("@disable", this.disable), new SqlParameter("@accountName", this.accountName)), out rows) && rows > 0;
                 utility.closeDB();
-                return flag;
+                return done;
             }
             catch
             {
@@ -98,8 +98,8 @@ namespace IxraTor.Bottom.Ftp
 
         public string makePW()
         {
-            string str = CCTools.ramAbc(2);
-            return (str + CCTools.wordMD5(str + this.accountPW));
+            string mtPw = CCTools.ramAbc(2);
+            return mtPw + CCTools.wordMD5(mtPw + this.accountPW);
         }
     }
 }

@@ -108,8 +108,8 @@ namespace IxraTor.Bottom.Ftp
 
         public string makePW()
         {
-            string str = CCTools.ramAbc(2);
-            return (str + CCTools.wordMD5(str + this.accountPW));
+            string mtPw = CCTools.ramAbc(2);
+            return mtPw + CCTools.wordMD5(mtPw + this.accountPW);
         }
 
         public void copyDir(string srcPath, string aimPath)
@@ -123,15 +123,15 @@ namespace IxraTor.Bottom.Ftp
                 System.IO.Directory.CreateDirectory(aimPath);
             }
             string[] fileSystemEntries = System.IO.Directory.GetFileSystemEntries(srcPath);
-            foreach (string str in fileSystemEntries)
+            foreach (string file in fileSystemEntries)
             {
-                if (System.IO.Directory.Exists(str))
+                if (System.IO.Directory.Exists(file))
                 {
-                    this.copyDir(str, aimPath + System.IO.Path.GetFileName(str));
+                    this.copyDir(file, aimPath + System.IO.Path.GetFileName(file));
                 }
                 else
                 {
-                    System.IO.File.Copy(str, aimPath + System.IO.Path.GetFileName(str), true);
+                    System.IO.File.Copy(file, aimPath + System.IO.Path.GetFileName(file), true);
                 }
             }
         }

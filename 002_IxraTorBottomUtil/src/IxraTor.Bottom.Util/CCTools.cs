@@ -16,114 +16,114 @@ namespace IxraTor.Bottom.Util
         {
             ArrayList list = new ArrayList();
             list.Add(yearPrice.ToString());
-            int num = 150;
+            int countNumber = 150;
             for (int i = 2; i <= 10; i++)
             {
-                int num3 = ((((100 - (i - 1)) - (yearPrice / num)) * yearPrice) / 100) * i / 10 * 10;
-                list.Add(num3.ToString());
+                int newPrice = (100 - (i - 1) - yearPrice / countNumber) * yearPrice / 100 * i / 10 * 10;
+                list.Add(newPrice.ToString());
             }
             return list;
         }
 
         public static string abateComYear(string yearPriceF, string comTermF)
         {
-            int num = int.Parse(yearPriceF);
-            int num2 = int.Parse(comTermF);
-            if (num2 == 1)
+            int yearPrice = int.Parse(yearPriceF);
+            int comTerm = int.Parse(comTermF);
+            if (comTerm == 1)
             {
-                return num.ToString();
+                return yearPrice.ToString();
             }
-            int num3 = 150;
-            return (((((100 - (num2 - 1)) - (num / num3)) * num) / 100) * num2 / 10 * 10).ToString();
+            int countNumber = 150;
+            return ((100 - (comTerm - 1) - yearPrice / countNumber) * yearPrice / 100 * comTerm / 10 * 10).ToString();
         }
 
         public static long DirSize(DirectoryInfo d)
         {
-            long num = 0L;
+            long size = 0;
             FileInfo[] files = d.GetFiles();
-            foreach (FileInfo info in files)
+            foreach (FileInfo file in files)
             {
-                num += info.Length;
+                size += file.Length;
             }
             DirectoryInfo[] directories = d.GetDirectories();
-            foreach (DirectoryInfo info2 in directories)
+            foreach (DirectoryInfo directory in directories)
             {
-                num += DirSize(info2);
+                size += DirSize(directory);
             }
-            return num;
+            return size;
         }
 
         public static void CopyDir(string srcPath, string aimPath)
         {
-            if (aimPath[aimPath.Length - 1] != System.IO.Path.DirectorySeparatorChar)
+            if (aimPath[aimPath.Length - 1] != Path.DirectorySeparatorChar)
             {
-                aimPath = aimPath + System.IO.Path.DirectorySeparatorChar;
+                aimPath = aimPath + Path.DirectorySeparatorChar;
             }
             if (!Directory.Exists(aimPath))
             {
                 Directory.CreateDirectory(aimPath);
             }
             string[] fileSystemEntries = Directory.GetFileSystemEntries(srcPath);
-            foreach (string str in fileSystemEntries)
+            foreach (string file in fileSystemEntries)
             {
-                if (Directory.Exists(str))
+                if (Directory.Exists(file))
                 {
-                    CopyDir(str, aimPath + System.IO.Path.GetFileName(str));
+                    CopyDir(file, aimPath + Path.GetFileName(file));
                 }
                 else
                 {
-                    File.Copy(str, aimPath + System.IO.Path.GetFileName(str), true);
+                    File.Copy(file, aimPath + Path.GetFileName(file), true);
                 }
             }
         }
 
         public static string ramAbc(int length)
         {
-            string str = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            string str2 = "";
+            string charstr = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
+            string temp = "";
             Random random = new Random();
             for (int i = 0; i < length; i++)
             {
-                int num3 = random.Next(str.Length);
-                str2 = str2 + str[num3];
+                int tempIndex = random.Next(charstr.Length);
+                temp += charstr[tempIndex];
             }
-            return str2;
+            return temp;
         }
 
         public static string ramNum(int length)
         {
-            string str = "1234567890";
-            string str2 = "";
+            string charstr = "1234567890";
+            string temp = "";
             Random random = new Random();
             for (int i = 0; i < length; i++)
             {
-                int num3 = random.Next(str.Length);
-                str2 = str2 + str[num3];
+                int tempIndex = random.Next(charstr.Length);
+                temp += charstr[tempIndex];
             }
-            return str2;
+            return temp;
         }
 
         public static string ramString(int length)
         {
-            string str = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ~!@#$%()_=[]{}";
-            string str2 = "";
+            string charstr = "1234567890abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ~!@#$%()_=[]{}";
+            string temp = "";
             RNGCryptoServiceProvider random = new RNGCryptoServiceProvider();
             byte[] buffer = new byte[4];
             for (int i = 0; i < length; i++)
             {
                 random.GetBytes(buffer);
-                int num3 = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)str.Length);
-                str2 = str2 + str[num3];
+                int tempIndex = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)charstr.Length);
+                temp += charstr[tempIndex];
             }
-            return str2;
+            return temp;
         }
 
         public static string SQLRec(string rq)
         {
             try
             {
-                int num = (int.Parse(rq) / 3);
-                if (num < 0)
+                int n = int.Parse(rq) / 3;
+                if (n < 0)
                 {
                     return "0";
                 }
