@@ -113,17 +113,17 @@ namespace IxraTor.Bottom.Util
 		/// </summary>
 		/// <param name="yearPrice">年费</param>
 		/// <returns>字符串ArrayList，对应年限的折前费是第几个元素</returns>
-		public static System.Collections.IEnumerable abate(int yearPrice)
+		public static IEnumerable abate(int yearPrice)
 		{	
-			System.Collections.ArrayList Alist = new System.Collections.ArrayList();
+			ArrayList Alist = new ArrayList();
 			Alist.Add(yearPrice.ToString());
 
 			int countNumber = 150;
 
 			for(int i=2;i<=10;i++)
 			{
-				int newPrice = (100-(i-1)-(int)(yearPrice/countNumber))*yearPrice/100*i/10*10;
-				Alist.Add((newPrice).ToString());
+				int newPrice = (100-(i-1)-yearPrice/countNumber)*yearPrice/100*i/10*10;
+				Alist.Add(newPrice.ToString());
 			}
 
 			return Alist;
@@ -147,7 +147,7 @@ namespace IxraTor.Bottom.Util
 
 			int countNumber = 150;
 
-			return ((100-(comTerm-1)-(int)(yearPrice/countNumber))*yearPrice/100*comTerm/10*10).ToString();
+			return ((100-(comTerm-1)-yearPrice/countNumber)*yearPrice/100*comTerm/10*10).ToString();
 		}
 
 		/// <summary>

@@ -122,8 +122,7 @@ namespace IxraTor.Bottom.Util
 			Comm.CommandText = sql;
 			try
 			{
-				int i = Comm.ExecuteNonQuery();
-				return i.ToString();
+				return Comm.ExecuteNonQuery().ToString();
 			}
 			catch(Exception exp)
 			{

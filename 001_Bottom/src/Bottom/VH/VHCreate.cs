@@ -42,7 +42,7 @@ namespace IxraTor.Bottom.VH
 		/// <summary>
 		/// 日志存储大小
 		/// </summary>
-		public int LogFileTruncateSite;
+		public int LogFileTruncateSize;
 
 		/// <summary>
 		///ASP错误信息字符串
