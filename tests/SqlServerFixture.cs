@@ -26,7 +26,7 @@ namespace IxraTor.Bottom.Tests
 			File.Delete("CCweb.db");
 
 			string standIn = Path.Combine(root, "stubs", "SqlServer", "bin", configuration, "net10.0", "SqlServer.dll");
-			server = Process.Start(new ProcessStartInfo("dotnet", "\"" + standIn + "\" 14331 CCweb.db \"" + Path.Combine(root, "001_Bottom", "CCweb.sql") + "\"")
+			server = Process.Start(new ProcessStartInfo("dotnet", "\"" + standIn + "\" 14331 CCweb.db \"" + Path.Combine(root, "Bottom", "CCweb.sql") + "\"")
 				{ UseShellExecute = false, RedirectStandardOutput = true });
 			server.StandardOutput.ReadLine();
 		}
